@@ -1,0 +1,10 @@
+namespace GuiInstaller.Enumerations;
+
+enum AllSetPageContentScenario
+{
+    SimpleClose,
+    OpenDefaultBrowser,
+    OpenFirefox,
+    OpenOpera,
+    OpenFirefoxAndOpera
+}

@@ -1,0 +1,117 @@
+using GuiInstaller.ViewModels;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Navigation;
+using GuiInstaller.Enumerations;
+
+// ReSharper disable once CheckNamespace
+namespace GuiInstaller.Views;
+
+public partial class FeatureSelectionPage : Page
+{
+    public FeatureSelectionPage()
+    {
+        InitializeComponent();
+    }
+
+    private void AdvancedButton_Click(object sender, RoutedEventArgs e)
+    {
+        NavigationService.GetNavigationService(this).Navigate(new Uri("Views/AdvancedPage.xaml", UriKind.RelativeOrAbsolute));
+    }
+
+    /// <summary>
+    /// Order: removal warning, then the sideloading prompt, then navigation and start; any refusal
+    /// returns before installation starts.
+    /// </summary>
+    private void InstallButton_Click(object sender, RoutedEventArgs e)
+    {
+        InstallConfiguration installationContext = ((InstallationContext) DataContext).InstallConfiguration;
+        List<string> featuresToRemoval = GetFeatureRemovalList(installationContext);
+
+        // The dialogue only opens when something is deselected; a true result (Cancel or the X
+        // button) stops the install.
+        if (featuresToRemoval.Any() && OpenConfirmationDialogue(featuresToRemoval))
+        {
+            return;
+        }
+
+        // The prompt appears only when UWP is selected and sideloading is off; answering No
+        // aborts.
+        if (installationContext.FeatureSelection.IsUwpMarked && !((InstallationContext) DataContext).IsSideloadingEnabled
+                                                             && MessageBox.Show(
+                                                                 "To install the UWP application we will enable sideloading on your machine. Are you sure you want to continue?",
+                                                                 "PrineLin Installer", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.No)
+        {
+            return;
+        }
+
+        NavigationService.GetNavigationService(this).Navigate(new Uri("Views/ProgressBarPage.xaml", UriKind.RelativeOrAbsolute));
+        ((InstallationContext) DataContext).StartInstallation.Execute(null);
+    }
+
+    /// <summary>
+    /// Lists each feature that is installed but unmarked, as localized display names in fixed
+    /// order; empty when nothing is deselected.
+    /// </summary>
+    private List<string> GetFeatureRemovalList(InstallConfiguration installationContext)
+    {
+        List<string> featuresToRemove = new List<string>();
+
+        if (installationContext.FeatureSelection.IsFirefoxInstalled && !installationContext.FeatureSelection.IsFirefoxMarked)
+        {
+            featuresToRemove.Add(Properties.Resources.Firefox_Feature_Name_text);
+        }
+
+        if (installationContext.FeatureSelection.IsOperaInstalled && !installationContext.FeatureSelection.IsOperaMarked)
+        {
+            featuresToRemove.Add(Properties.Resources.Opera_Feature_Name_text);
+        }
+
+        if (installationContext.FeatureSelection.IsEdgeInstalled && !installationContext.FeatureSelection.IsEdgeMarked)
+        {
+            featuresToRemove.Add(Properties.Resources.Edge_Feature_Name_text);
+        }
+
+        if (installationContext.FeatureSelection.IsChromeInstalled && !installationContext.FeatureSelection.IsChromeMarked)
+        {
+            featuresToRemove.Add(Properties.Resources.Chrome_Feature_Name_text);
+        }
+
+        if (installationContext.FeatureSelection.IsUwpInstalled && !installationContext.FeatureSelection.IsUwpMarked)
+        {
+            featuresToRemove.Add(Properties.Resources.UWP_Feature_Name_text);
+        }
+
+        if (installationContext.FeatureSelection.IsElectronInstalled && !installationContext.FeatureSelection.IsElectronMarked)
+        {
+            featuresToRemove.Add(Properties.Resources.Electron_Feature_Name_text);
+        }
+
+        if (installationContext.FeatureSelection.IsDesktopShortcutInstalled && !installationContext.FeatureSelection.IsDesktopShortcutMarked)
+        {
+            featuresToRemove.Add(Properties.Resources.Desktop_Shortcut_Feature_Name_text);
+        }
+
+        if (installationContext.FeatureSelection.IsStartMenuShortcutsInstalled && !installationContext.FeatureSelection.IsStartMenuShortcutsMarked)
+        {
+            featuresToRemove.Add(Properties.Resources.Start_Shortcut_Feature_Name_text);
+        }
+
+        return featuresToRemove;
+    }
+
+    /// <summary>
+    /// Returns true when installation should stop; CloseButtonResult = true makes the X button
+    /// count as Cancel, and a null ShowDialog result counts the same.
+    /// </summary>
+    private bool OpenConfirmationDialogue(IReadOnlyList<string> featuresToRemoved)
+    {
+        ConfirmationDialogueViewModel viewModel = new ConfirmationDialogueViewModel(ConfirmationScenario.UninstallationWarning, featuresToRemoved);
+        Window confirmationDialogue = new ConfirmationDialogue {DataContext = viewModel, CloseButtonResult = true};
+
+        return confirmationDialogue.ShowDialog() ?? true;
+    }
+}
