@@ -7,6 +7,9 @@ namespace GuiInstaller
 	{
 		private const string INSTALLPROPERTY_VERSIONSTRING = "VersionString";
 
+		// The feature state of a feature that is installed on the local machine.
+		private const int INSTALLSTATE_LOCAL = 3;
+
 		// This is the max length of a product guid that we need to allocate space for.
 		private const int GUID_LENGTH = 39;
 
@@ -46,6 +49,11 @@ namespace GuiInstaller
 			NativeMethods.MsiGetProductInfoW(productCode.ToString("B"), INSTALLPROPERTY_VERSIONSTRING, sbVersion, ref cchVersion);
 
 			return new Version(sbVersion.ToString());
+		}
+
+		public static bool IsFeatureInstalled(Guid productCode, string feature)
+		{
+			return NativeMethods.MsiQueryFeatureStateW(productCode.ToString("B"), feature) == INSTALLSTATE_LOCAL;
 		}
 	}
 }

@@ -168,6 +168,14 @@ namespace GuiInstaller
 			[MarshalAs(UnmanagedType.LPWStr)] StringBuilder lpValueBuf,
 			ref uint pcchValueBuf);
 
+		/// <summary>
+		/// Returns the INSTALLSTATE of the feature in the installed product.
+		/// </summary>
+		[DllImport("msi.dll", CharSet = CharSet.Unicode)]
+		public static extern int MsiQueryFeatureStateW(
+			[MarshalAs(UnmanagedType.LPWStr)] string szProduct,
+			[MarshalAs(UnmanagedType.LPWStr)] string szFeature);
+
 		[DllImport("Msi")]
 		public static extern uint MsiRecordGetFieldCount(IntPtr hRecord);
 

@@ -23,9 +23,9 @@ namespace GuiInstaller
 
         void MsiManager_InstallationFinished(object sender, EventArgs e)
         {
-            uint installerReturnCode = 0;
+            int installerReturnCode = 0;
             // If e is not this args type, the code stays 0 and the install counts as successful.
-            InstallProgress.InstallationFinishedEventArgs args = e as InstallProgress.InstallationFinishedEventArgs;
+            EventArguments.InstallationFinishedEventArgs args = e as EventArguments.InstallationFinishedEventArgs;
             if (args != null)
             {
                 installerReturnCode = args.InstallerReturnCode;

@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Navigation;
 using GuiInstaller.EventArguments;
 using GuiInstaller.Analytics;
+using TrackEvents = GuiInstaller.Analytics.TrackEvents;
 
 // ReSharper disable once CheckNamespace
 namespace GuiInstaller.Views;
