@@ -142,7 +142,7 @@ namespace GuiInstaller
 		public void ConfigureLogging(string logFilePath)
 		{
 			var fullPath = Path.GetFullPath(logFilePath);
-			var result = NativeMethods.MsiEnableLog(NativeMethods.INSTALLLOGMODE.INSTALLLOGMODE_VERBOSE, logFilePath, NativeMethods.INSTALLLOGATTRIBUTES.INSTALLLOGATTRIBUTES_APPEND);
+			var result = NativeMethods.MsiEnableLog(NativeMethods.INSTALLLOGMODE.INSTALLLOGMODE_VERBOSE, fullPath, NativeMethods.INSTALLLOGATTRIBUTES.INSTALLLOGATTRIBUTES_APPEND);
 		}
 
 		/// <summary>
@@ -324,6 +324,8 @@ namespace GuiInstaller
 				// Field 3 equal to zero means forward; any other value makes later reports count
 				// down.
 				currentProgressStatus.IsForwardProgress = direction == 0;
+				// A new Reset restarts the bar: at 0 going forward, at the maximum going back.
+				currentProgressStatus.ProgressBarValue = currentProgressStatus.IsForwardProgress ? 0 : ticks;
 				OnProgress(currentProgressStatus);
 			}
 			// Check to see if the message is about how far we have progressed.

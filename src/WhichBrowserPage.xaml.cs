@@ -8,6 +8,7 @@ namespace GuiInstaller
         Chrome,
         ChromiumEdge,
         Firefox,
-        Opera
+        Opera,
+        Unknown
     }
 }

@@ -184,6 +184,7 @@ namespace GuiInstaller.Analytics
             if (!m_isTrackingEnabled)
                 return true;
 
+            var isLockTaken = false;
             try
             {
                 // Each deferred event is sent once per call, and the list is not cleared
@@ -203,6 +204,7 @@ namespace GuiInstaller.Analytics
                 // Holding the lock during flush keeps new sends out of the queue while it is being
                 // sent.
                 await m_analyticsAccessMutex.WaitAsync().ConfigureAwait(false);
+                isLockTaken = true;
                 m_analytics.Flush();
             }
             catch (Exception e)
@@ -211,8 +213,9 @@ namespace GuiInstaller.Analytics
             }
             finally
             {
-                // Released even if the wait above threw.
-                m_analyticsAccessMutex.Release();
+                // Released only if it was taken, so an error before the wait does not release it.
+                if (isLockTaken)
+                    m_analyticsAccessMutex.Release();
             }
 
             return true;

@@ -31,7 +31,7 @@ namespace GuiInstaller.Converters
             object parameter,
             CultureInfo culture)
         {
-            if (!(value is bool?))
+            if (value != null && !(value is bool?))
             {
                 return Binding.DoNothing;
             }
