@@ -117,7 +117,7 @@ namespace GuiInstaller
 		/// Covers bits 24 to 28, which keeps the type and drops the button, icon and default-button
 		/// flags.
 		/// </summary>
-		public const int INSTALLMESSAGE_MASK = (int)0x1F000000;
+		public const int INSTALLMESSAGE_MASK = 0x1F000000;
 
 		/// <summary>
 		/// Win32 dialog result for Cancel, returned from the UI handler to stop the install.

@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
+using GuiInstaller.Enumerations;
 
 namespace GuiInstaller
 {
@@ -23,7 +24,7 @@ namespace GuiInstaller
 
         void MsiManager_InstallationFinished(object sender, EventArgs e)
         {
-            int installerReturnCode = 0;
+            int installerReturnCode = (int)SystemErrorCode.ERROR_SUCCESS;
             // If e is not this args type, the code stays 0 and the install counts as successful.
             EventArguments.InstallationFinishedEventArgs args = e as EventArguments.InstallationFinishedEventArgs;
             if (args != null)
@@ -34,13 +35,13 @@ namespace GuiInstaller
             NavigationService navigationService = NavigationService.GetNavigationService(this);
             // A code of 1602 (user cancelled) matches neither branch, so it shows no message and
             // does not navigate.
-            if (installerReturnCode == 0)
+            if (installerReturnCode == (int)SystemErrorCode.ERROR_SUCCESS)
             {
                 //success
                 Window.GetWindow(this).Activate();
                 navigationService.Navigate(new Uri("InstallSuccessfulPage.xaml", UriKind.RelativeOrAbsolute));
             }
-            else if (installerReturnCode != 1602)
+            else if (installerReturnCode != (int)SystemErrorCode.ERROR_INSTALL_USEREXIT)
             {
                 MessageBox.Show("Installation failed, error code: " + installerReturnCode, "PrineLin Installer");
                 // Application.Current is null when no WPF Application hosts this page.

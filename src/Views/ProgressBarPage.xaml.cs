@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Navigation;
 using GuiInstaller.EventArguments;
 using GuiInstaller.Analytics;
+using GuiInstaller.Enumerations;
 using TrackEvents = GuiInstaller.Analytics.TrackEvents;
 
 // ReSharper disable once CheckNamespace
@@ -48,7 +49,7 @@ public partial class ProgressBarPage
 
             // 0 is the Windows Installer success code and 1602 the code for a user cancel; every
             // other code is a failure.
-            if (eventArgs.InstallerReturnCode == 0)
+            if (eventArgs.InstallerReturnCode == (int)SystemErrorCode.ERROR_SUCCESS)
             {
                 // Bring the window to the front before showing the success page.
                 Window.GetWindow(this).Activate();
@@ -59,7 +60,7 @@ public partial class ProgressBarPage
             }
 
             //If install ends unsuccessfully and window is still open
-            if (eventArgs.InstallerReturnCode != 1602)
+            if (eventArgs.InstallerReturnCode != (int)SystemErrorCode.ERROR_INSTALL_USEREXIT)
             {
                 MessageBox.Show($"Installation failed, error code: {eventArgs.InstallerReturnCode}", "PrineLin Universal Windows Installer");
                 Application.Current?.Shutdown();
@@ -69,7 +70,7 @@ public partial class ProgressBarPage
 
             //If installation is cancelled either by hitting cancel button or because of Cancel Installation message
             //Window is already closed , so we don't need to show error message
-            if (eventArgs.InstallerReturnCode == 1602)
+            if (eventArgs.InstallerReturnCode == (int)SystemErrorCode.ERROR_INSTALL_USEREXIT)
             {
                 Application.Current?.Shutdown();
             }
@@ -82,14 +83,14 @@ public partial class ProgressBarPage
     /// </summary>
     private async Task TrackInstallationResult(int returnCode)
     {
-        if (returnCode == 0)
+        if (returnCode == (int)SystemErrorCode.ERROR_SUCCESS)
         {
             await TrackingHelper.TrackEventAsync(new TrackEvents.InstallationCompletedEvent());
 
             return;
         }
 
-        if (returnCode != 1602)
+        if (returnCode != (int)SystemErrorCode.ERROR_INSTALL_USEREXIT)
         {
             await TrackingHelper.TrackEventAsync(new TrackEvents.InstallationFailedEvent
             {
@@ -99,7 +100,7 @@ public partial class ProgressBarPage
             return;
         }
 
-        if (returnCode == 1602)
+        if (returnCode == (int)SystemErrorCode.ERROR_INSTALL_USEREXIT)
         {
             await TrackingHelper.TrackEventAsync(new TrackEvents.InstallationFailedEvent
             {
