@@ -20,9 +20,9 @@ namespace GuiInstaller
         /// InstallationContext.
         /// </summary>
         void ProgressBarPage_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e) =>
-            ((InstallationContext)this.DataContext).InstallProgress.InstallationFinished += this.MsiManager_InstallationFinished;
+            ((InstallationContext)this.DataContext).InstallProgress.InstallationFinished += this.InstallProgress_InstallationFinished;
 
-        void MsiManager_InstallationFinished(object sender, EventArgs e)
+        void InstallProgress_InstallationFinished(object sender, EventArgs e)
         {
             int installerReturnCode = (int)SystemErrorCode.ERROR_SUCCESS;
             // If e is not this args type, the code stays 0 and the install counts as successful.

@@ -28,19 +28,19 @@ public partial class FeatureSelectionPage : Page
     /// </summary>
     private void InstallButton_Click(object sender, RoutedEventArgs e)
     {
-        InstallConfiguration installationContext = ((InstallationContext) DataContext).InstallConfiguration;
-        List<string> featuresToRemoval = GetFeatureRemovalList(installationContext);
+        InstallConfiguration installConfiguration = ((InstallationContext) DataContext).InstallConfiguration;
+        List<string> featuresToRemove = GetFeatureRemovalList(installConfiguration);
 
         // The dialogue only opens when something is deselected; a true result (Cancel or the X
         // button) stops the install.
-        if (featuresToRemoval.Any() && OpenConfirmationDialogue(featuresToRemoval))
+        if (featuresToRemove.Any() && OpenConfirmationDialogue(featuresToRemove))
         {
             return;
         }
 
         // The prompt appears only when UWP is selected and sideloading is off; answering No
         // aborts.
-        if (installationContext.FeatureSelection.IsUwpMarked && !((InstallationContext) DataContext).IsSideloadingEnabled
+        if (installConfiguration.FeatureSelection.IsUwpMarked && !((InstallationContext) DataContext).IsSideloadingEnabled
                                                              && MessageBox.Show(
                                                                  "To install the UWP application we will enable sideloading on your machine. Are you sure you want to continue?",
                                                                  "PrineLin Installer", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.No)
@@ -56,46 +56,46 @@ public partial class FeatureSelectionPage : Page
     /// Lists each feature that is installed but unmarked, as localized display names in fixed
     /// order; empty when nothing is deselected.
     /// </summary>
-    private List<string> GetFeatureRemovalList(InstallConfiguration installationContext)
+    private List<string> GetFeatureRemovalList(InstallConfiguration installConfiguration)
     {
         List<string> featuresToRemove = new List<string>();
 
-        if (installationContext.FeatureSelection.IsFirefoxInstalled && !installationContext.FeatureSelection.IsFirefoxMarked)
+        if (installConfiguration.FeatureSelection.IsFirefoxInstalled && !installConfiguration.FeatureSelection.IsFirefoxMarked)
         {
             featuresToRemove.Add(Properties.Resources.Firefox_Feature_Name_text);
         }
 
-        if (installationContext.FeatureSelection.IsOperaInstalled && !installationContext.FeatureSelection.IsOperaMarked)
+        if (installConfiguration.FeatureSelection.IsOperaInstalled && !installConfiguration.FeatureSelection.IsOperaMarked)
         {
             featuresToRemove.Add(Properties.Resources.Opera_Feature_Name_text);
         }
 
-        if (installationContext.FeatureSelection.IsEdgeInstalled && !installationContext.FeatureSelection.IsEdgeMarked)
+        if (installConfiguration.FeatureSelection.IsEdgeInstalled && !installConfiguration.FeatureSelection.IsEdgeMarked)
         {
             featuresToRemove.Add(Properties.Resources.Edge_Feature_Name_text);
         }
 
-        if (installationContext.FeatureSelection.IsChromeInstalled && !installationContext.FeatureSelection.IsChromeMarked)
+        if (installConfiguration.FeatureSelection.IsChromeInstalled && !installConfiguration.FeatureSelection.IsChromeMarked)
         {
             featuresToRemove.Add(Properties.Resources.Chrome_Feature_Name_text);
         }
 
-        if (installationContext.FeatureSelection.IsUwpInstalled && !installationContext.FeatureSelection.IsUwpMarked)
+        if (installConfiguration.FeatureSelection.IsUwpInstalled && !installConfiguration.FeatureSelection.IsUwpMarked)
         {
             featuresToRemove.Add(Properties.Resources.UWP_Feature_Name_text);
         }
 
-        if (installationContext.FeatureSelection.IsElectronInstalled && !installationContext.FeatureSelection.IsElectronMarked)
+        if (installConfiguration.FeatureSelection.IsElectronInstalled && !installConfiguration.FeatureSelection.IsElectronMarked)
         {
             featuresToRemove.Add(Properties.Resources.Electron_Feature_Name_text);
         }
 
-        if (installationContext.FeatureSelection.IsDesktopShortcutInstalled && !installationContext.FeatureSelection.IsDesktopShortcutMarked)
+        if (installConfiguration.FeatureSelection.IsDesktopShortcutInstalled && !installConfiguration.FeatureSelection.IsDesktopShortcutMarked)
         {
             featuresToRemove.Add(Properties.Resources.Desktop_Shortcut_Feature_Name_text);
         }
 
-        if (installationContext.FeatureSelection.IsStartMenuShortcutsInstalled && !installationContext.FeatureSelection.IsStartMenuShortcutsMarked)
+        if (installConfiguration.FeatureSelection.IsStartMenuShortcutsInstalled && !installConfiguration.FeatureSelection.IsStartMenuShortcutsMarked)
         {
             featuresToRemove.Add(Properties.Resources.Start_Shortcut_Feature_Name_text);
         }
@@ -107,9 +107,9 @@ public partial class FeatureSelectionPage : Page
     /// Returns true when installation should stop; CloseButtonResult = true makes the X button
     /// count as Cancel, and a null ShowDialog result counts the same.
     /// </summary>
-    private bool OpenConfirmationDialogue(IReadOnlyList<string> featuresToRemoved)
+    private bool OpenConfirmationDialogue(IReadOnlyList<string> featuresToRemove)
     {
-        ConfirmationDialogueViewModel viewModel = new ConfirmationDialogueViewModel(ConfirmationScenario.UninstallationWarning, featuresToRemoved);
+        ConfirmationDialogueViewModel viewModel = new ConfirmationDialogueViewModel(ConfirmationScenario.UninstallationWarning, featuresToRemove);
         Window confirmationDialogue = new ConfirmationDialogue {DataContext = viewModel, CloseButtonResult = true};
 
         return confirmationDialogue.ShowDialog() ?? true;

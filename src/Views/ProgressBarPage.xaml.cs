@@ -26,14 +26,14 @@ public partial class ProgressBarPage
     private void ProgressBarPage_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
     {
         // ReSharper disable once PossibleNullReferenceException
-        ((InstallationContext) DataContext).InstallProgress.InstallationFinished += MsiManager_InstallationFinished;
+        ((InstallationContext) DataContext).InstallProgress.InstallationFinished += InstallProgress_InstallationFinished;
     }
 
     /// <summary>
     /// Tracking is awaited before the UI reacts, so the outcome is recorded even when the
     /// application shuts down afterwards.
     /// </summary>
-    private async void MsiManager_InstallationFinished(object sender, EventArgs e)
+    private async void InstallProgress_InstallationFinished(object sender, EventArgs e)
     {
         // Only InstallationFinishedEventArgs carry a return code; any other args are ignored.
         if (e is not InstallationFinishedEventArgs eventArgs)
