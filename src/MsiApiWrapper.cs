@@ -122,17 +122,15 @@ namespace GuiInstaller
 			//
 			// INSTALLUILEVEL_NONE == INSTALLUI_SILENT
 			this.installUiHandlerRecord = new NativeMethods.InstallUiHandlerRecord(InstallUiHandlerRecord);
-			IntPtr phwind = IntPtr.Zero;
 			IntPtr ignored = IntPtr.Zero;
 			// Internal UI is silent except for source-resolution prompts; every other message goes
 			// to the record handler.
-			var ignore = NativeMethods.MsiSetInternalUI(
+			NativeMethods.MsiSetInternalUI(
 				NativeMethods.INSTALLUILEVEL.INSTALLUILEVEL_SOURCERESONLY | 
 				NativeMethods.INSTALLUILEVEL.INSTALLUILEVEL_NONE, ref ignored);
-			NativeMethods.InstallUiHandlerRecord outRecord;
 			// pvContext is zero, and the callback passes it on as the hInstall argument of
 			// MsiFormatRecord.
-			var result = NativeMethods.MsiSetExternalUIRecord(this.installUiHandlerRecord, DefaultMessageFilter, phwind, out outRecord);
+			NativeMethods.MsiSetExternalUIRecord(this.installUiHandlerRecord, DefaultMessageFilter, IntPtr.Zero, out _);
 		}
 
 		/// <summary>
@@ -142,7 +140,7 @@ namespace GuiInstaller
 		public void ConfigureLogging(string logFilePath)
 		{
 			var fullPath = Path.GetFullPath(logFilePath);
-			var result = NativeMethods.MsiEnableLog(NativeMethods.INSTALLLOGMODE.INSTALLLOGMODE_VERBOSE, fullPath, NativeMethods.INSTALLLOGATTRIBUTES.INSTALLLOGATTRIBUTES_APPEND);
+			NativeMethods.MsiEnableLog(NativeMethods.INSTALLLOGMODE.INSTALLLOGMODE_VERBOSE, fullPath, NativeMethods.INSTALLLOGATTRIBUTES.INSTALLLOGATTRIBUTES_APPEND);
 		}
 
 		/// <summary>
@@ -174,7 +172,7 @@ namespace GuiInstaller
 			}
 
 			// Strip out trailing comma...
-			cmdArgs = cmdArgs.TrimEnd(",".ToCharArray());
+			cmdArgs = cmdArgs.TrimEnd(',');
 
 			// Inner quotes are doubled and the value is wrapped in quotes so spaces and quotes
 			// survive parsing; null becomes an empty value.

@@ -28,8 +28,7 @@ namespace GuiInstaller
 			uint errorCode = NativeMethods.MsiEnumRelatedProductsW(upgradeCode.ToString("B"), 0x0, 0, productCodeBuilder);
 			if (errorCode == (uint)NativeMethods.ERRORCODE.ERROR_SUCCESS)
 			{
-				bool guidOkay = Guid.TryParse(productCodeBuilder.ToString(), out productCode);
-				return guidOkay;
+				return Guid.TryParse(productCodeBuilder.ToString(), out productCode);
 			}
 			else
 			{

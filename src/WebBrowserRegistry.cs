@@ -45,10 +45,9 @@ namespace GuiInstaller
 
         public WebBrowserRegistry()
         {
-            var webBrowserToExePath = CreateWebBrowserToRegistryPathsDictionary()
+            this.m_webBrowserToExePath = CreateWebBrowserToRegistryPathsDictionary()
                 .Select(x => { var found = TryLocateFileOnDiskFromRegistry(x.Value, out var filePath); return Tuple.Create(x.Key, found, filePath); })
                 .Where(x => x.Item2).ToDictionary(x => x.Item1, x => x.Item3);
-            this.m_webBrowserToExePath = webBrowserToExePath;
         }
 
         public string GetDefaultBrowserProgIDName()
@@ -108,8 +107,7 @@ namespace GuiInstaller
                 using (var subkey = regLocator?.OpenSubKey(REGISTRY_PATH_TO_DEFAULT_BROWSER))
                 {
                     if (subkey == null) return null;
-                    var registryValueProgId = subkey.GetValue("progid") as string;
-                    return registryValueProgId;
+                    return subkey.GetValue("progid") as string;
                 }
             }
             catch
@@ -177,7 +175,7 @@ namespace GuiInstaller
             // The command is split on quotes and the first piece is kept. For example,
             // "\"C:\\b\\chrome.exe\" --x %1" gives C:\b\chrome.exe. An unquoted command with
             // arguments keeps those arguments, fails File.Exists and is skipped.
-            var splitted = registryKeyValue.TrimStart(new char[0]).Split(new char[] { SEPARATOR_QUOTE }, StringSplitOptions.RemoveEmptyEntries);
+            var splitted = registryKeyValue.TrimStart().Split(new char[] { SEPARATOR_QUOTE }, StringSplitOptions.RemoveEmptyEntries);
             if (splitted.Length == 0) return false;
             // The path is stored in lowercase. File.Exists is not case-sensitive on Windows, but
             // callers get back the lowercased form.

@@ -27,14 +27,7 @@ namespace GuiInstaller.Converters
                     values[4] is bool &&
                     values[5] is bool)
                 {
-                    var firstValue = (bool)values[0];
-                    var secondValue = (bool)values[1];
-                    var thirdValue = (bool)values[2];
-                    var fourthValue = (bool)values[3];
-                    var fifthValue = (bool)values[4];
-                    var sixthValue = (bool)values[5];
-
-                    return firstValue || secondValue || thirdValue || fourthValue || fifthValue || sixthValue;
+                    return (bool)values[0] || (bool)values[1] || (bool)values[2] || (bool)values[3] || (bool)values[4] || (bool)values[5];
                 }
             }
 

@@ -23,8 +23,7 @@ namespace GuiInstaller.Views
                 fbd.SelectedPath = ((InstallationContext)this.DataContext).InstallConfiguration.InstallLocation;
                 fbd.Description = "Select a folder to install PrineLin";
                 fbd.ShowNewFolderButton = true;
-                var result = fbd.ShowDialog();
-                if (result == System.Windows.Forms.DialogResult.OK)
+                if (fbd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     ((InstallationContext)this.DataContext).InstallConfiguration.InstallLocation = fbd.SelectedPath;
                 }

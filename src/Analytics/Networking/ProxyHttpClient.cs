@@ -34,13 +34,11 @@ class ProxyHttpClient : HTTPClient
         req.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
         using var res = await this.m_httpClient.SendAsync(req);
-        var body = new Response
+        return new Response
         {
             StatusCode = (int)res.StatusCode,
             Content = await res.Content.ReadAsStringAsync()
         };
-
-        return body;
     }
 
     public async override Task<Response> DoPost(string url, byte[] data)
@@ -66,12 +64,10 @@ class ProxyHttpClient : HTTPClient
 
         using var res = await this.m_httpClient.SendAsync(req);
 
-        var body = new Response
+        return new Response
         {
             StatusCode = (int)res.StatusCode,
         };
-
-        return body;
     }
 
     public override string SegmentURL(string host, string path)

@@ -76,8 +76,7 @@ namespace GuiInstaller.Analytics.Utils
                     var environmentVariable = Environment.GetEnvironmentVariable(TRACKING_TARGET_URL_ENV_VAR_KEY);
                     if (!string.IsNullOrWhiteSpace(environmentVariable))
                     {
-                        environmentVariable = environmentVariable.Trim();
-                        m_targetApiURLEnvVal = environmentVariable;
+                        m_targetApiURLEnvVal = environmentVariable.Trim();
                     }
                 }
 
@@ -95,8 +94,7 @@ namespace GuiInstaller.Analytics.Utils
                     var environmentVariable = Environment.GetEnvironmentVariable(TRACKING_TARGET_URL_ENV_VAR_KEY);
                     if (!string.IsNullOrWhiteSpace(environmentVariable))
                     {
-                        environmentVariable = environmentVariable.Trim();
-                        m_targetSettingsURLEnvVal = $"{environmentVariable}/projects";
+                        m_targetSettingsURLEnvVal = $"{environmentVariable.Trim()}/projects";
                     }
                 }
 
